@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Toggle))]
+public class FastModeToggle : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+public class ReloadGame : MonoBehaviour
+{
+
+    public void Reload()
+    {
+        SceneManager.LoadScene(0);
+        return;
+    }
+}

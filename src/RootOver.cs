@@ -1,0 +1,17 @@
+using PowerEffects;
+
+public class RootOver : MapObject
+{
+
+
+    protected override void HideAfter()
+    {
+       
+    }
+
+    protected override void ShowAfter()
+    {
+       
+    }
+
+}

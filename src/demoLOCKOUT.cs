@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class demoLOCKOUT : MonoBehaviour
+{
+    public GameObject level2;
+    public GameObject lockOutButton;
+
+    void LockOut()
+    {
+        
+        // World 1 hides level 2 and shows the lockout button; any other world restores them.
+        if (SaveData.WorldLoaded == 1)
+        {
+            level2.SetActive(false);
+            lockOutButton.SetActive(true);
+        }
+        else
+        {
+            level2.SetActive(true);
+            lockOutButton.SetActive(false);
+        }
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Only runs on world change events, so the buttons keep their scene state until the first
+        // change.
+        SaveData.currentSaveData.ChangeWorldLoaded.AddListener(LockOut);
+    }
+}
