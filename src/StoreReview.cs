@@ -1,4 +1,3 @@
-using UnityEngine.Networking;
 using UnityEngine;
 
 

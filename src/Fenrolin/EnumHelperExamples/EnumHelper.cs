@@ -13,7 +13,7 @@ namespace Fenrolin.EnumHelperExamples
         /// <summary>
         /// Gets the description attribute from an Enum
         /// </summary>
-        public static string GetDescription(Enum en)
+        public static string GetDescription(this Enum en)
         {
             Type type = en.GetType();
 
