@@ -45,6 +45,50 @@ namespace Tests
             return g != null && g.activeInHierarchy;
         }
 
+        protected const string Watched = "{\"firstExperienceWatched\": true}";
+
+        /// <summary>Writes the save file a launch will read.</summary>
+        protected void Save(string json)
+        {
+            Directory.CreateDirectory(dataPath);
+            File.WriteAllText(SaveFile, json);
+        }
+
+        /// <summary>Rows top (y=7) to bottom, 5 letters each, '.' for empty, as the level file's string.</summary>
+        protected static string Level(params string[] rows)
+        {
+            string s = "";
+            for (int x = 0; x < 5; x++)
+                for (int y = 0; y < 8; y++) s += rows[7 - y][x] == '.' ? ' ' : rows[7 - y][x];
+            return s;
+        }
+
+        /// <summary>Plays a level string from the start tile, as the editor's Load button does.</summary>
+        protected void Play(params string[] rows)
+        {
+            bool first = growtoward.currentPlayer == null;
+            Find<UnityEngine.UI.InputField>("Canvas/EditorPanel/LevelInput").text = Level(rows);
+            MapLoader.CurrentMapLoader.LoadCustomLevel();
+            Run(first ? "wait 3.5" : "wait 1");
+        }
+
+        /// <summary>The board as show prints it, rows joined by '/'.</summary>
+        protected string Board()
+        {
+            string rows = "";
+            foreach (string line in Run("show Board").Split('\n'))
+                if (line.StartsWith("  | ")) rows += (rows.Length > 0 ? "/" : "") + line.Substring(4);
+            return rows;
+        }
+
+        /// <summary>A key press, then time for the move to end.</summary>
+        protected string Move(params string[] keys)
+        {
+            string output = "";
+            foreach (string k in keys) output += Run("key " + k, "wait 2");
+            return output;
+        }
+
         public void Dispose()
         {
             Assert.Empty(Engine.Errors);
