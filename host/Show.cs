@@ -80,7 +80,7 @@ namespace Host
                 case Slider s: parts.Add("slider " + F(s.value)); break;
                 case Toggle tg: parts.Add("toggle " + (tg.isOn ? "on" : "off")); break;
                 case InputField f: parts.Add("input \"" + f.text + "\""); break;
-                case Image i: parts.Add("image" + (i.enabled ? i.color.a < 1 ? " alpha " + F(i.color.a) : "" : " hidden")); break;
+                case Image i: parts.Add("image" + (!i.enabled ? " hidden" : i.color == Color.white ? "" : " #" + ColorUtility.ToHtmlStringRGB(i.color) + (i.color.a < 1 ? " alpha " + F(i.color.a) : ""))); break;
                 case RawImage r: parts.Add("raw image alpha " + F(r.color.a)); break;
                 case CanvasGroup cg: parts.Add("group alpha " + F(cg.alpha) + (cg.interactable ? "" : " not interactable")); break;
                 case SpriteRenderer sr:
