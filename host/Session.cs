@@ -74,7 +74,7 @@ namespace Host
                     Engine.Frame();
                     break;
                 case "type":
-                    target.GetComponent<InputField>().text = rest.Substring(args[0].Length).TrimStart(' ');
+                    target.GetComponent<InputField>().text = rest.Length > args[0].Length ? rest.Substring(args[0].Length + 1) : "";
                     Engine.Frame();
                     break;
                 case "slide":
