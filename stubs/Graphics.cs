@@ -242,7 +242,10 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
 
-        public float aspect => Screen.width / (float)Screen.height;
+        [NonSerialized] float setAspect;
+
+        /// <summary>The screen's width over height, unless set.</summary>
+        public float aspect { get { return setAspect > 0 ? setAspect : Screen.width / (float)Screen.height; } set { setAspect = value; } }
 
         /// <summary>The first enabled camera on an active object.</summary>
         public static Camera main => Engine.components.OfType<Camera>().FirstOrDefault(c => !c.destroyed && c.isActiveAndEnabled);
