@@ -454,9 +454,9 @@ namespace Host
             GameObject hand = Make("TutorialHand", canvas);
             hand.AddComponent<TutorialHand>();
             Animator handAnim = hand.AddComponent<Animator>();
-            handAnim.AddClip("TutorialHand", 12f, new AnimationEvent(0.1f, "ActivatePlayer"), new AnimationEvent(3.5f, "MovePlayer", 1),
-                new AnimationEvent(5f, "MovePlayer", 2), new AnimationEvent(7.5f, "MovePlayer", 3), new AnimationEvent(9f, "MovePlayer", 4),
-                new AnimationEvent(10.5f, "UndoPlayer"));
+            handAnim.AddClip("TutorialHand", 12.5f, new AnimationEvent(3.5f, "MovePlayer", 1), new AnimationEvent(5f, "MovePlayer", 2),
+                new AnimationEvent(7.5f, "MovePlayer", 3), new AnimationEvent(9f, "MovePlayer", 4), new AnimationEvent(10.5f, "UndoPlayer"),
+                new AnimationEvent(12f, "ActivatePlayer"));
             player.startLevel.AddListener(() => { if (!handAnim.isPlayingClip) handAnim.SetTrigger("TutorialHand"); });
             demoLOCKOUT lockOut = Make<demoLOCKOUT>("DemoLockOut", select);
             lockOut.level2 = level2;
