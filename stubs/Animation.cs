@@ -161,8 +161,6 @@ namespace UnityEngine.Playables
             return new ScriptPlayable<T> { behaviour = b };
         }
 
-        public T GetBehaviour() { return behaviour; }
-
         public static implicit operator Playable(ScriptPlayable<T> p) { return new Playable { behaviour = p.behaviour }; }
     }
 
@@ -194,8 +192,6 @@ namespace UnityEngine.Playables
             fresh = true;
             made.Clear();
         }
-
-        public void Stop() { playing = false; }
 
         internal override void DoAnimate()
         {

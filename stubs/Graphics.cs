@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys) { curveKeys = keys.OrderBy(k => k.time).ToArray(); }
 
-        public Keyframe[] keys { get { return (Keyframe[])curveKeys.Clone(); } set { curveKeys = value.OrderBy(k => k.time).ToArray(); } }
+        public Keyframe[] keys => (Keyframe[])curveKeys.Clone();
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -97,7 +97,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
         public bool flipX, flipY;
     }
@@ -106,7 +105,6 @@ namespace UnityEngine
     {
         List<Vector3> positions = new List<Vector3>();
         Gradient gradient = new Gradient();
-        public bool useWorldSpace = true;
 
         /// <summary>Growing keeps the points there and adds zeros; shrinking drops the last ones.</summary>
         public int positionCount
@@ -170,9 +168,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
     }
 
     /// <summary>Particles are counted, not drawn: a burst while playing, gone a second after Stop or at once on Clear.</summary>
@@ -214,7 +211,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float pitch = 1f;
-        public float volume = 1f;
         [NonSerialized] float playTime = -1;
         [NonSerialized] public int timesPlayed;
 
@@ -226,8 +222,6 @@ namespace UnityEngine
             timesPlayed++;
         }
 
-        public void Stop() { playTime = -1; }
-
         internal override void DoAnimate()
         {
             if (playTime < 0) return;
@@ -238,7 +232,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
 
@@ -276,7 +269,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public float distance;
-        public Collider collider;
     }
 
     public class Collider : Component
@@ -293,11 +285,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour { }
 
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = Vector2.one;
-        public Vector2 offset;
-    }
+    public class BoxCollider2D : Collider2D { }
 
     public static class Physics
     {
@@ -329,7 +317,7 @@ namespace UnityEngine
                 }
                 if (!inside || (hit && near >= hitInfo.distance)) continue;
                 hit = true;
-                hitInfo = new RaycastHit { point = ray.GetPoint(near), distance = near, collider = box };
+                hitInfo = new RaycastHit { point = ray.GetPoint(near), distance = near };
             }
             return hit;
         }

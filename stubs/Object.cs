@@ -39,11 +39,7 @@ namespace UnityEngine
             Engine.MarkDestroy(o);
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, null, null); }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Clone(original, parent, null, null); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Clone(original, null, position, rotation); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
@@ -73,17 +69,6 @@ namespace UnityEngine
             t.gameObject = this;
             components.Add(t);
             transform = t;
-        }
-
-        internal GameObject(string name, bool live)
-        {
-            this.name = name;
-            this.live = live;
-            Transform t = new Transform();
-            t.gameObject = this;
-            components.Add(t);
-            transform = t;
-            if (live) Engine.Register(this);
         }
 
         public Transform transform { get; }
@@ -139,8 +124,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
@@ -177,17 +160,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 
         internal virtual void DoAwake() { }
         internal virtual void DoStart() { }

@@ -12,9 +12,7 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.FrameTime;
         public static float fixedDeltaTime => 0.02f;
-        public static float time => (float)Engine.time;
         public static float realtimeSinceStartup => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
     }
 
     public enum KeyCode
@@ -56,7 +54,6 @@ namespace UnityEngine
         public static bool isDebugBuild => true;
 
         public static void Log(object message) { Engine.Log.Add(message?.ToString() ?? "Null"); }
-        public static void LogWarning(object message) { Engine.Log.Add("Warning: " + message); }
         public static void LogError(object message) { Engine.Log.Add("Error: " + message); }
     }
 

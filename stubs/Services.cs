@@ -33,35 +33,32 @@ namespace UnityEngine.Monetization
 
     public static class Monetization
     {
-        public static bool isInitialized { get; private set; }
+        static bool initialized;
 
-        public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
+        public static void Initialize(string gameId, bool testMode) { initialized = true; }
 
         /// <summary>Null until Initialize has run.</summary>
         public static PlacementContent GetPlacementContent(string placementId)
         {
-            return isInitialized ? new ShowAdPlacementContent { placementId = placementId } : null;
+            return initialized ? new ShowAdPlacementContent { placementId = placementId } : null;
         }
     }
 }
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok }
-
     public static class AnalyticsEvent
     {
-        static AnalyticsResult Send(string name, int levelIndex, IDictionary<string, object> eventData)
+        static void Send(string name, int levelIndex, IDictionary<string, object> eventData)
         {
             string data = eventData == null ? "" : " {" + string.Join(", ", eventData.Select(p => p.Key + ": " + p.Value)) + "}";
             Debug.Log("Analytics " + name + " " + levelIndex + data);
-            return AnalyticsResult.Ok;
         }
 
-        public static AnalyticsResult LevelStart(int levelIndex, IDictionary<string, object> eventData = null) { return Send("LevelStart", levelIndex, eventData); }
-        public static AnalyticsResult LevelComplete(int levelIndex, IDictionary<string, object> eventData = null) { return Send("LevelComplete", levelIndex, eventData); }
-        public static AnalyticsResult LevelFail(int levelIndex, IDictionary<string, object> eventData = null) { return Send("LevelFail", levelIndex, eventData); }
-        public static AnalyticsResult LevelSkip(int levelIndex, IDictionary<string, object> eventData = null) { return Send("LevelSkip", levelIndex, eventData); }
+        public static void LevelStart(int levelIndex, IDictionary<string, object> eventData = null) { Send("LevelStart", levelIndex, eventData); }
+        public static void LevelComplete(int levelIndex, IDictionary<string, object> eventData = null) { Send("LevelComplete", levelIndex, eventData); }
+        public static void LevelFail(int levelIndex, IDictionary<string, object> eventData = null) { Send("LevelFail", levelIndex, eventData); }
+        public static void LevelSkip(int levelIndex, IDictionary<string, object> eventData = null) { Send("LevelSkip", levelIndex, eventData); }
     }
 }
 

@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public Vector3 localScale { get { return scale; } set { scale = value; } }
 
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-
         public Vector3 position
         {
             get { return parentTransform is null ? localPos : parentTransform.TransformPoint(localPos); }
@@ -77,8 +75,6 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
-
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 forward => rotation * Vector3.forward;
 

@@ -21,8 +21,6 @@ namespace UnityEngine.Events
         List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
 
         internal override UnityEventBase Clone()
@@ -38,7 +36,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToList()) a(arg0); }
 
         internal override UnityEventBase Clone()
@@ -81,7 +78,6 @@ namespace UnityEngine.UI
 
     public class RawImage : Graphic
     {
-        public Texture texture;
     }
 
     public class Selectable : Behaviour
@@ -159,24 +155,21 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         /// <summary>-1 is the left mouse button, as in Unity.</summary>
         public int pointerId = -1;
-        public Vector2 position;
     }
 
     public class EventSystem : Behaviour
     {
         public static EventSystem current { get; private set; }
 
-        public GameObject currentSelectedGameObject { get; private set; }
+        GameObject selected;
 
         internal override void DoOnEnable() { current = this; }
 
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
 
         /// <summary>Sends a pointer action to the object's handlers, if it is active and any
         /// BoxCollider2D on it is enabled. Returns false where nothing could take it.</summary>
@@ -186,7 +179,7 @@ namespace UnityEngine.EventSystems
             BoxCollider2D box = target.GetComponent<BoxCollider2D>();
             if (box != null && !box.enabled) return false;
             bool any = false;
-            PointerEventData data = new PointerEventData { position = Input.mousePosition };
+            PointerEventData data = new PointerEventData();
             foreach (T handler in target.GetComponents<T>())
             {
                 if (handler is Behaviour b && !b.isActiveAndEnabled) continue;
