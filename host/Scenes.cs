@@ -61,7 +61,8 @@ namespace Host
         /// <summary>Scene 2: the first prototype, a texture board and a mover, both on arrow keys.</summary>
         static void BuildPrototype()
         {
-            Make<Camera>("Main Camera", null, 2, 3.5f).transform.localPosition = new Vector3(2, 3.5f, -10);
+            Camera camera = Make<Camera>("Main Camera");
+            camera.transform.localPosition = new Vector3(2, 3.5f, -10);
             Make<EventSystem>("EventSystem");
             GameObject canvas = Make("Canvas");
             Make<Image>("Board", canvas.transform).gameObject.AddComponent<gameState>();
