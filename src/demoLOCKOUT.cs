@@ -24,8 +24,8 @@ public class demoLOCKOUT : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Only runs on world change events, so the buttons keep their scene state until the first
-        // change.
+        // Runs once for the world shown at launch, then on each world change event.
         SaveData.currentSaveData.ChangeWorldLoaded.AddListener(LockOut);
+        LockOut();
     }
 }

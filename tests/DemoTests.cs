@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WorldOneLocksOutLevelTwoAndOtherWorldsBringItBack()
+        public void WorldOneLocksOutLevelTwoFromLaunchAndOtherWorldsBringItBack()
         {
             Save("{\"firstExperienceWatched\": true, \"highestWorldUnlocked\": 2}");
             Start(1);
@@ -108,6 +108,12 @@ namespace Tests
             Run("click " + select + "NextWorld", "wait 1");
             Assert.True(Active(select + "Levels/Level3"));
             Assert.False(Active(select + "LockOut"));
+
+            // A launch in world 2 is locked out from the start.
+            Save("{\"firstExperienceWatched\": true, \"highestWorldUnlocked\": 2, \"worldLoaded\": 1, \"worldLevelsUnlocked\": [{}, {\"levelScore\": [3,2]}]}");
+            Start(1);
+            Assert.False(Active(select + "Levels/Level3"));
+            Assert.True(Active(select + "LockOut"));
         }
 
         [Fact]
