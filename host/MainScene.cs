@@ -89,7 +89,7 @@ namespace Host
             GameObject tar = Engine.MakePrefab(Prefab("Tar", typeof(SpriteRenderer), typeof(TarMO), typeof(TarFlipper)));
             tar.GetComponent<TarFlipper>().tar = tar.GetComponent<SpriteRenderer>();
             tar.GetComponent<TarFlipper>().inside = Make<SpriteRenderer>("Inside", tar.transform).transform;
-            Clips(Make<TarBubble>("Bubble", tar.transform).GetComponent<Animator>(), "reset");
+            Make<TarBubble>("Bubble", tar.transform).GetComponent<Animator>().AddClip("reset", 0.5f, new AnimationEvent(0.5f, "ResetAnimation"));
             GameObject horizontalSlit = Engine.MakePrefab(Slit("HorizontalSlit"));
             GameObject verticalSlit = Engine.MakePrefab(Slit("VerticalSlit"));
             verticalSlit.AddComponent<SlitFlipper>();
@@ -187,9 +187,12 @@ namespace Host
             Label("Title", menu.transform, "Grow Down").gameObject.AddComponent<UIEffects.TextDrawer>();
 
             GameObject settings = Make("Settings", menu.transform);
+            // The sliders start at 1, the mixer's starting 0 dB on the curve.
             saveData.sliderSound = Make<Slider>("SoundSlider", settings.transform);
+            saveData.sliderSound.value = 1f;
             saveData.sliderSound.onValueChanged.AddListener(saveData.ChangeSound);
             saveData.sliderMusic = Make<Slider>("MusicSlider", settings.transform);
+            saveData.sliderMusic.value = 1f;
             saveData.sliderMusic.onValueChanged.AddListener(saveData.ChangeMusic);
             GameObject delete = Make("Delete", settings.transform);
             delete.AddComponent<Image>();

@@ -46,13 +46,19 @@ namespace Host
             GameObject target = null;
             if (new[] { "click", "hold", "type", "slide" }.Contains(words[0]))
             {
+                Engine.RunStarts();
                 target = Engine.Find(args.Length > 0 ? args[0] : "");
                 if (target == null || !target.activeInHierarchy) return "no active object at " + (args.Length > 0 ? args[0] : "") + Environment.NewLine;
             }
             switch (words[0])
             {
                 case "key":
-                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest.Trim()));
+                    if (!Enum.TryParse(rest.Trim(), out KeyCode key) || !Enum.IsDefined(key))
+                    {
+                        output = "unknown key: " + rest.Trim() + Environment.NewLine;
+                        break;
+                    }
+                    Input.PressKey(key);
                     Engine.Frame();
                     break;
                 case "mouse":

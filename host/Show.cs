@@ -32,6 +32,11 @@ namespace Host
             string pad = new string(' ', depth * 2);
             List<string> parts = new List<string>();
             if (g.transform.localPosition != Vector3.zero) parts.Add("at " + F(g.transform.position.x) + "," + F(g.transform.position.y));
+            // Turn and scale as seen, where they differ from the parent's.
+            float turn = Mathf.DeltaAngle(0f, g.transform.eulerAngles.z);
+            if (F(Mathf.DeltaAngle(g.transform.parent == null ? 0f : g.transform.parent.eulerAngles.z, turn)) != "0") parts.Add("turned " + F(turn));
+            Vector3 scale = g.transform.lossyScale;
+            if (F(g.transform.localScale.x) != "1" || F(g.transform.localScale.y) != "1") parts.Add("scale " + F(scale.x) + "," + F(scale.y));
             foreach (Component c in g.GetComponents<Component>()) Describe(c, parts);
             sb.Append(pad).Append(g.name);
             if (parts.Count > 0) sb.Append(": ").Append(string.Join("; ", parts));

@@ -63,16 +63,8 @@ namespace UnityEngine.StandIn
         /// <summary>Runs one frame: Start, Update, coroutines, animation, LateUpdate, destruction.</summary>
         public static void Frame()
         {
+            RunStarts();
             List<Component> all = components.ToList();
-            foreach (Component c in all)
-            {
-                if (Runs(c) && c.awoken && !c.started)
-                {
-                    c.started = true;
-                    Call(c.DoStart);
-                }
-            }
-            all = components.ToList();
             foreach (Component c in all) if (Runs(c) && c.started) Call(c.DoUpdate);
             foreach (Coroutine co in running.ToList()) co.StepIfReady();
             foreach (Component c in components.ToList()) if (Runs(c) && c.awoken) Call(c.DoAnimate);
@@ -83,6 +75,19 @@ namespace UnityEngine.StandIn
             time += FrameTime;
             Input.EndFrame();
             if (pendingScene.HasValue) LoadScene(pendingScene.Value);
+        }
+
+        /// <summary>Calls Start on the running components that have not had it yet.</summary>
+        public static void RunStarts()
+        {
+            foreach (Component c in components.ToList())
+            {
+                if (Runs(c) && c.awoken && !c.started)
+                {
+                    c.started = true;
+                    Call(c.DoStart);
+                }
+            }
         }
 
         public static void Wait(float seconds)

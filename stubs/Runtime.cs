@@ -71,7 +71,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = Engine.DataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "grow-down");
+                string path = Engine.DataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "grow-down");
                 Directory.CreateDirectory(path);
                 return path;
             }

@@ -53,13 +53,26 @@ namespace Tests
         {
             Save(Watched);
             Start();
-            Play(".....", "..P..", "..H..", ".....", "..T..", "..I..", ".....", "..=..");
+            Play(".....", "..P..", "..H..", ".....", "TTTTT", "IIIII", ".....", "..=..");
             Assert.True(Tile(2, 5).transform.Find("Particles").GetComponent<ParticleSystem>().isPlaying);
-            // The vertical slit is turned 90 degrees and scaled; ice turns by quarters.
+            // The vertical slit is turned 90 degrees and scaled; ice turns by quarters and mirrors at random,
+            // tar flips at random with its liquid mirrored to match.
             Assert.Equal(90f, Tile(2, 5).transform.eulerAngles.z, 3);
             Assert.Equal(new Vector3(-0.55f, 0.55f, 1), Tile(2, 5).transform.localScale);
-            Assert.Equal(0f, Tile(2, 2).transform.eulerAngles.z % 90f, 3);
-            Assert.Equal(1f, Mathf.Abs(Tile(2, 2).transform.localScale.x));
+            Assert.Contains("VerticalSlit(Clone): at 2,5; turned 90; scale -0.55,0.55;", Run("show Board"));
+            bool turned = false, flipped = false;
+            for (int x = 0; x < 5; x++)
+            {
+                Transform ice = Tile(x, 2).transform;
+                Assert.Equal(1f, Mathf.Repeat(ice.eulerAngles.z + 1f, 90f), 2);
+                Assert.Equal(1f, Mathf.Abs(ice.localScale.x));
+                turned |= ice.eulerAngles.z > 1f || ice.localScale != Vector3.one;
+                SpriteRenderer tar = Tile(x, 3).GetComponent<SpriteRenderer>();
+                Assert.Equal(new Vector3(tar.flipX ? -1 : 1, tar.flipY ? -1 : 1, 1), tar.transform.Find("Inside").localScale);
+                flipped |= tar.flipX || tar.flipY;
+            }
+            Assert.True(turned);
+            Assert.True(flipped);
             Move("DownArrow", "DownArrow", "LeftArrow");
             ParticleSystem particles = Tile(2, 5).transform.Find("Particles").GetComponent<ParticleSystem>();
             Assert.False(particles.isPlaying);
@@ -73,7 +86,12 @@ namespace Tests
             Move("DownArrow", "DownArrow");
             Assert.True(MapLoader.IsTileActive(2, 3));
             Run("wait 12");
-            Assert.NotNull(Tile(2, 3).transform.Find("Bubble").GetComponent<Animator>().currentState);
+            Animator bubble = Tile(2, 3).transform.Find("Bubble").GetComponent<Animator>();
+            Assert.NotNull(bubble.currentState);
+            // The clip's end sets the next bubble going.
+            int frames = 0;
+            while (!bubble.isPlayingClip && frames++ < 800) Run("wait 0.01");
+            Assert.True(bubble.isPlayingClip);
         }
 
         [Fact]
@@ -118,12 +136,13 @@ namespace Tests
             Run("wait 1.1");
             Assert.Equal(mid, line.colorGradient.colorKeys[1].color);
             Assert.True(line.colorGradient.colorKeys[1].time < 0.9999f);
-            // Branches take the child gradient.
+            // A skin set on the root reaches its branches as their child gradient.
             Play(".....", ".....", ".....", ".....", ".....", ".....", ".....", ".....");
             Find<curveDrawing>("RootLine").spawnChance = 1000f;
             Move("DownArrow");
             LineRenderer branch = Engine.Find("RootLine").GetComponentsInChildren<curveDrawing>().First(c => !c.guidance).GetComponent<LineRenderer>();
-            Assert.Equal(holder.normal.child.colorKeys[0].color, branch.colorGradient.colorKeys[0].color);
+            Find<Skins>("RootLine").CurrentType = Skins.SkinTypes.sapphire;
+            Assert.Equal(holder.sapphire.child.colorKeys[0].color, branch.colorGradient.colorKeys[0].color);
         }
 
         [Fact]
@@ -201,6 +220,14 @@ namespace Tests
         {
             Save(Watched);
             Start();
+            Play(".....", ".....", ".....", ".....", ".....", ".....", ".....", ".....");
+            Move("DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow");
+            Run("wait 2");
+            for (int i = 1; i <= 3; i++)
+            {
+                Assert.True(Find<ParticleSystem>("Canvas/ResultPanel/Star" + i + "/Sparkle").isPlaying);
+                Assert.Equal(1, Find<AudioSource>("Canvas/ResultPanel/Star" + i).timesPlayed);
+            }
             LevelEnd.StarAnimationHelper star = new GameObject("Lonely").AddComponent<LevelEnd.StarAnimationHelper>();
             star.PlayThatPS();
             star.MakeSound();

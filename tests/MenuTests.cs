@@ -24,17 +24,18 @@ namespace Tests
         {
             Save(Watched);
             Start();
-            Run("slide " + Settings + "SoundSlider 0.5", "slide " + Settings + "MusicSlider 1");
+            Run("slide " + Settings + "SoundSlider 0.5", "slide " + Settings + "MusicSlider 0");
             Assert.Equal(-10f, Mixer("Sound"));
-            Assert.Equal(0f, Mixer("Music"));
+            Assert.Equal(-80f, Mixer("Music"));
             Assert.Equal(0.5f, SaveData.currentSaveData.playerData.SoundVolume);
             // A value outside 0 to 1 moves the mixer but is not kept.
             SaveData.currentSaveData.ChangeMusic(1.5f);
-            Assert.Equal(1f, SaveData.currentSaveData.playerData.MusicVolume);
+            Assert.Equal(0f, SaveData.currentSaveData.playerData.MusicVolume);
             SaveData.currentSaveData.Save();
             Start();
             Assert.Equal(0.5f, Find<Slider>(Settings + "SoundSlider").value);
             Assert.Equal(-10f, Mixer("Sound"));
+            Assert.Equal(-80f, Mixer("Music"));
         }
 
         [Fact]
@@ -82,7 +83,9 @@ namespace Tests
             Assert.Equal("4", Find<Text>(Settings + "Delete/Label").text);
             EventSystem.Pointer<IPointerUpHandler>(delete, (h, d) => h.OnPointerUp(d));
             Assert.Equal("Hold to delete progress", Find<Text>(Settings + "Delete/Label").text);
-            Run("hold " + Settings + "Delete 2");
+            // Right after a reload, too, letting go brings the label back.
+            Run("click " + Settings + "Reload", "hold " + Settings + "Delete 2");
+            Assert.Equal("Hold to delete progress", Find<Text>(Settings + "Delete/Label").text);
             Assert.Equal(3, (int)JObject.Parse(File.ReadAllText(SaveFile))["highestWorldUnlocked"]);
             Assert.False(session.Ended);
 

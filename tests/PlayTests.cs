@@ -64,6 +64,7 @@ namespace Tests
             Assert.True(Find<BoxCollider2D>("TouchPoints/Down").enabled);
             Assert.False(Find<BoxCollider2D>("TouchPoints/Up").enabled);
             Assert.Equal("no active object at TouchPoints/Nowhere\n", Run("click TouchPoints/Nowhere"));
+            Assert.Equal("unknown key: DownArow\n", Run("key DownArow"));
             Run("click TouchPoints/Right", "wait 2");
             // Right of (3,7) is open, below it the rock can be visited but not passed.
             Assert.Equal("...@./....R/...../...../...../...../...../.....", Board());
