@@ -14,7 +14,8 @@ namespace Host
         static readonly string[] worldTitles =
         {
             "World 1/nFirst Roots", "World 2/nStony Ground", "World 3/nThe Pill Patch", "World 4/nTar Pits",
-            "World 5/nThin Ice", "World 6/nSlit Walls", "World 7/nLaunch Fields", "World 8/nStarfall", "The End/nThank you for growing"
+            "World 5/nThin Ice", "World 6/nSlit Walls", "World 7/nLaunch Fields", "World 8/nStarfall", "World 9/nBonus Roots",
+            "The End/nThank you for growing"
         };
 
         static Animator Clips(Animator a, params string[] names)
@@ -217,7 +218,7 @@ namespace Host
             EpisodeTitle title = Make<Text>("EpisodeTitle", select.transform).gameObject.AddComponent<EpisodeTitle>();
             title.titles = (string[])worldTitles.Clone();
             BGAnimatorHandler background = Make<BGAnimatorHandler>("Background", select.transform);
-            Set(background, "animationNames", new[] { "World1", "World2", "World3", "World4", "World5", "World6", "World7", "World8", "End" });
+            Set(background, "animationNames", new[] { "World1", "World2", "World3", "World4", "World5", "World6", "World7", "World8", "World9", "End" });
             GameObject levels = Make("Levels", select.transform);
             List<GameObject> levelButtons = new List<GameObject>();
             for (int i = 0; i < 8; i++)
@@ -250,7 +251,7 @@ namespace Host
             Text line = Label("Line", cinematics.transform, "");
             CinematicLoader loader = cinematics.AddComponent<CinematicLoader>();
             loader.directors = new List<PlayableDirector>();
-            for (int w = 0; w < 9; w++)
+            for (int w = 0; w < worldTitles.Length; w++)
             {
                 PlayableDirector d = Make<PlayableDirector>("Cinematic" + (w + 1), cinematics.transform);
                 TimelineAsset timeline = new TimelineAsset { duration = 6 };
@@ -279,6 +280,7 @@ namespace Host
             checker.holder = levels;
             TimelineAsset bonusTimeline = new TimelineAsset { duration = 3 };
             Signal(bonusTimeline, 2.5, checker.ActivateHolder);
+            Signal(bonusTimeline, 2.5, UIManager.UpdateUI);
             bonus.AddComponent<PlayableDirector>().playableAsset = bonusTimeline;
 
             UIManager ui = select.AddComponent<UIManager>();

@@ -94,15 +94,15 @@ namespace Tests
         }
 
         [Fact]
-        public void PastTheLastWorldTheBonusPanelCountsStarsAndUnlocksTheBonusWorlds()
+        public void TheBonusPanelCountsStarsAndUnlocksTheBonusWorldWhoseLevelsPlayUpToTheEnd()
         {
             Save("{\"firstExperienceWatched\": true, \"highestWorldUnlocked\": 8, \"worldLoaded\": 8, \"worldLevelsUnlocked\": [" + Scores(8, "3,3,3,3,3,3,3,2") + "]}");
             Start();
-            Assert.True(Active(Select + "ComingSoon"));
+            Assert.False(Active(Select + "ComingSoon"));
             Assert.False(Active(Select + "Levels"));
             Assert.Equal("184 / 192 stars", Find<Text>(Select + "BonusWorlds/Count").text);
             Assert.False(Active(Select + "BonusWorlds/Unlock"));
-            Assert.Equal("The End\nThank you for growing", Find<Text>(Select + "EpisodeTitle").text.Replace("\r", ""));
+            Assert.Equal("World 9\nBonus Roots", Find<Text>(Select + "EpisodeTitle").text.Replace("\r", ""));
 
             Save("{\"firstExperienceWatched\": true, \"highestWorldUnlocked\": 8, \"worldLoaded\": 8, \"worldLevelsUnlocked\": [" + Scores(8, "3,3,3,3,3,3,3,3") + "]}");
             Start();
@@ -110,9 +110,21 @@ namespace Tests
             Assert.True(SaveData.BonusWorlds);
             Assert.False(Active(Select + "Levels"));
             Run("wait 2");
-            Assert.True(Active(Select + "Levels"));
-            Assert.True(Active(Select + "NextWorld"));
+            Assert.False(Active(Select + "BonusWorlds"));
+            Assert.True(Find<Button>(Select + "Levels/Level8").interactable);
             Assert.True(Find<Button>(Select + "NextWorld").interactable);
+            // Past the bonus world is the end, where more worlds are coming soon.
+            Run("click " + Select + "NextWorld", "wait 1");
+            Assert.True(Active(Select + "ComingSoon"));
+            Assert.False(Active(Select + "Levels"));
+            Assert.False(Active(Select + "NextWorld"));
+            Assert.Equal("The End\nThank you for growing", Find<Text>(Select + "EpisodeTitle").text.Replace("\r", ""));
+            Run("click " + Select + "PreviousWorld", "wait 1");
+            Run("click " + Select + "Levels/Level1", "wait 4");
+            Move("DownArrow", "DownArrow", "DownArrow", "DownArrow", "LeftArrow", "UpArrow", "UpArrow", "UpArrow", "RightArrow", "RightArrow", "RightArrow", "DownArrow");
+            Run("wait 2");
+            Assert.Equal("Excellent!", Find<Text>("Canvas/ResultPanel/Title").text);
+            Assert.Equal(3, (int)Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(SaveFile))["worldLevelsUnlocked"][8]["levelScore"][0]);
         }
     }
 }
