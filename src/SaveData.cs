@@ -125,9 +125,9 @@ public class SaveData : MonoBehaviour
                 playerData.noAds = true;
             }
 
-            // possibly show an ad on load. Should freeze all game
+            // possibly show an ad on load, once the lockout has passed. Should freeze all game
             // actions until the ad is complete.
-            if (DateTime.Compare(playerData.timeSinceAd, System.DateTime.UtcNow) > 0
+            if (DateTime.Compare(playerData.timeSinceAd, System.DateTime.UtcNow) < 0
                 && !playerData.noAds && playerData.adActions >= ActionsBeforeAd)
             {
                 showAd.Invoke();
@@ -173,7 +173,7 @@ public class SaveData : MonoBehaviour
     {
         // hourLockout is JsonIgnore, so this value is never saved and resets to 14 on each launch
         // until remote settings arrive.
-        playerData.hourLockout = RemoteSettings.GetInt("adHours");
+        playerData.hourLockout = RemoteSettings.GetInt("adHours", playerData.hourLockout);
         ActionsBeforeAd = RemoteSettings.GetInt("actionsBeforeAd", defaultActionsBeforeAd);
     }
 

@@ -11,7 +11,7 @@ namespace Tests
     {
         const string Screen = "Canvas/AdScreen";
 
-        static string AdDue(int skips) { return "{\"firstExperienceWatched\": true, \"adActions\": 3, \"skips\": " + skips + ", \"timeSinceAd\": \"2099-01-01T00:00:00Z\"}"; }
+        static string AdDue(int skips) { return "{\"firstExperienceWatched\": true, \"adActions\": 3, \"skips\": " + skips + ", \"timeSinceAd\": \"2001-01-01T00:00:00Z\"}"; }
 
         /// <summary>Plays an empty level to its end and waits for the result panel's ad check.</summary>
         void FinishALevel()
@@ -50,15 +50,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ALaunchShowsTheAdScreenOnlyWhileTheLockOutLiesAheadAndTheCountIsReached()
+        public void ALaunchShowsTheAdScreenOnlyOnceTheLockOutHasPassedAndTheCountIsReached()
         {
             Save(AdDue(2));
             Start();
             Assert.True(Active(Screen));
-            Save("{\"firstExperienceWatched\": true, \"adActions\": 3, \"timeSinceAd\": \"2001-01-01T00:00:00Z\"}");
+            Save("{\"firstExperienceWatched\": true, \"adActions\": 3, \"timeSinceAd\": \"2099-01-01T00:00:00Z\"}");
             Start();
             Assert.False(Active(Screen));
-            Save("{\"firstExperienceWatched\": true, \"adActions\": 2, \"timeSinceAd\": \"2099-01-01T00:00:00Z\"}");
+            Save("{\"firstExperienceWatched\": true, \"adActions\": 2, \"timeSinceAd\": \"2001-01-01T00:00:00Z\"}");
             Start();
             Assert.False(Active(Screen));
         }
@@ -138,6 +138,10 @@ namespace Tests
                 Assert.True(Active(Screen));
                 DateTime lockOut = SaveData.currentSaveData.playerData.timeSinceAd;
                 Assert.InRange((lockOut - DateTime.UtcNow).TotalHours, 4.9, 5.1);
+                // Without adHours the lockout keeps its 14 hours.
+                File.WriteAllText(file, "{\"actionsBeforeAd\": 1}");
+                Start();
+                Assert.Equal(14, SaveData.currentSaveData.playerData.hourLockout);
             }
             finally { File.Delete(file); }
         }
