@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 /// 
 
 [RequireComponent(typeof(BoxCollider2D))]
-public class TouchPoint : MonoBehaviour, IPointerDownHandler, IPointerClickHandler, IPointerEnterHandler
+public class TouchPoint : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 {
     // Directional buttons are shown or hidden - they also animate in the direction / out the direction they are clicked.
     [SerializeField]
@@ -79,13 +79,15 @@ public class TouchPoint : MonoBehaviour, IPointerDownHandler, IPointerClickHandl
     /// <param name="eventData"></param>
     public void OnPointerDown(PointerEventData eventData)
     {
-        // Pointer down and click both invoke onClick, so one tap can fire the event twice.
         if (!MapLoader.CurrentMapLoader.editedLevel)
         {
             onClick.Invoke();
         }
     }
 
+    /// <summary>
+    /// Left out of the declared handler interfaces, so a tap fires the event once, on pointer down.
+    /// </summary>
     public void OnPointerClick(PointerEventData eventData)
     {
         if (!MapLoader.CurrentMapLoader.editedLevel)

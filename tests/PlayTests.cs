@@ -1,6 +1,8 @@
 using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -75,6 +77,14 @@ namespace Tests
             Assert.False(Find<BoxCollider2D>("TouchPoints/Right").enabled);
             // A tap fires once: the move hides the touch point before its click.
             Assert.Equal(0.125f, Find<Animator>("MrHand").GetFloat("Speed"));
+            // A press held past the move and let go over the point moves once too.
+            Play(".....", ".....", ".....", ".....", ".....", ".....", ".....", ".....");
+            GameObject down = Engine.Find("TouchPoints/Down");
+            EventSystem.Pointer<IPointerDownHandler>(down, (h, d) => h.OnPointerDown(d));
+            Run("wait 2");
+            EventSystem.Pointer<IPointerClickHandler>(down, (h, d) => h.OnPointerClick(d));
+            Run("wait 2");
+            Assert.Equal("...../..@../...../...../...../...../...../.....", Board());
         }
 
         [Fact]
