@@ -149,9 +149,9 @@ public class Skins : MonoBehaviour
         Color MidColor = currentGradient.main.colorKeys[1].color;
         Color EndColor = currentGradient.main.colorKeys[2].color;
 
-        // g and gck work on the gradient and keys fetched here; every change is pushed back by
-        // assigning lr.colorGradient.
-        Gradient g = currentGradient.main;
+        // g is a copy holding the main gradient's alpha keys, so the shared skin stays as it is;
+        // every change to gck is pushed back by assigning lr.colorGradient.
+        Gradient g = new Gradient { alphaKeys = currentGradient.main.alphaKeys };
         GradientColorKey[] gck = currentGradient.main.colorKeys;
 
         float fadeTime = currentGradient.fadeTime;

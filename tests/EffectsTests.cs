@@ -133,6 +133,7 @@ namespace Tests
             // The wave fades the middle key from the end colour to the middle one, then runs it along.
             Assert.Equal(Color.Lerp(end, mid, 0.5f), line.colorGradient.colorKeys[1].color, new NearColour());
             Assert.Equal(0.9999f, line.colorGradient.colorKeys[1].time);
+            Assert.Equal(mid, holder.lava.main.colorKeys[1].color);
             Run("wait 1.1");
             Assert.Equal(mid, line.colorGradient.colorKeys[1].color);
             Assert.True(line.colorGradient.colorKeys[1].time < 0.9999f);
