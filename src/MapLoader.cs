@@ -181,11 +181,16 @@ public class MapLoader : MonoBehaviour
             return;
 
         Destroy(images[x, y]);
+        // An edit over fertilizer or a launch pad takes it out of the count.
+        if (SaveChange && (tiles[x, y] == TileTypes.fertilizer || tiles[x, y] == TileTypes.launchPad))
+            fertilizerInLevel--;
         tiles[x, y] = t;
         GameObject pwner;
         switch (t)
         {
             case TileTypes.nothing:
+                if (SaveChange)
+                    SaveLevel();
                 return;
             case TileTypes.fertilizer:
                 fertilizerInLevel++;

@@ -22,14 +22,14 @@ public class UndoLine : MonoBehaviour
 
     /// <summary>
     /// A side root is removed once its spawn point is within 5 points of the line end, e.g. 20
-    /// points and spawnPoint 16 gives 4.
+    /// points and spawnPoint 16 gives 4. The line's own curve is not a side root.
     /// </summary>
     void KillOffSideRoots(bool instant = true, float speed = 0.2f)
     {
         curveDrawing[] sideBranches = gameObject.GetComponentsInChildren<curveDrawing>();
         foreach(curveDrawing cd in sideBranches)
         {
-            if(((lr.positionCount-cd.spawnPoint) < 5))
+            if(cd != this.cd && ((lr.positionCount-cd.spawnPoint) < 5))
             {
                 cd.spawnPoint = 0;
                 if(instant)
@@ -132,9 +132,8 @@ public class UndoLine : MonoBehaviour
                 speed -= distanceNeeded;
                 KillOffSideRoots();
                 lr.positionCount-=1;
+                newMovingPosition = newMovingToPosition;
                 newMovingToPosition = lr.GetPosition(lr.positionCount-2);
-                // The distance is still measured from the original tip, not from the new last
-                // point.
                 distanceNeeded = Vector3.Distance(newMovingToPosition, newMovingPosition);
             }
             Vector3 moveTo = Vector3.MoveTowards(newMovingPosition, newMovingToPosition,speed);

@@ -59,8 +59,9 @@ namespace UIEffects
             startColor = ColorUtility.ToHtmlStringRGB(label.color); //get the hex for the text color
             fontSize = label.fontSize; //hold onto the font size
 
-            // One more slot than there are letters. The counters and letter times are not reset
-            // here, so enabling again continues from where the last run stopped.
+            // One more slot than there are letters. Enabling again draws the new text from its
+            // first letter.
+            letters = 0;
             lColors = new LetterColor[letterCount + 1]; //leave a little space
 
             char[] carr = storedText.ToCharArray();
