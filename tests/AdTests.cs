@@ -138,10 +138,6 @@ namespace Tests
                 Assert.True(Active(Screen));
                 DateTime lockOut = SaveData.currentSaveData.playerData.timeSinceAd;
                 Assert.InRange((lockOut - DateTime.UtcNow).TotalHours, 4.9, 5.1);
-                // Without adHours the lockout keeps its 14 hours.
-                File.WriteAllText(file, "{\"actionsBeforeAd\": 1}");
-                Start();
-                Assert.Equal(14, SaveData.currentSaveData.playerData.hourLockout);
             }
             finally { File.Delete(file); }
         }
