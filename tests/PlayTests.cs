@@ -75,7 +75,7 @@ namespace Tests
             Run("click TouchPoints/Right", "wait 2");
             Assert.False(Find<BoxCollider2D>("TouchPoints/Down").enabled);
             Assert.False(Find<BoxCollider2D>("TouchPoints/Right").enabled);
-            // A tap fires once: the move hides the touch point before its click.
+            // A tap fires once, on pointer down.
             Assert.Equal(0.125f, Find<Animator>("MrHand").GetFloat("Speed"));
             // A press held past the move and let go over the point moves once too.
             Play(".....", ".....", ".....", ".....", ".....", ".....", ".....", ".....");
