@@ -185,7 +185,7 @@ public class MapLoader : MonoBehaviour
         if (SaveChange && (tiles[x, y] == TileTypes.fertilizer || tiles[x, y] == TileTypes.launchPad))
             fertilizerInLevel--;
         tiles[x, y] = t;
-        GameObject pwner;
+        GameObject prefab;
         switch (t)
         {
             case TileTypes.nothing:
@@ -194,35 +194,35 @@ public class MapLoader : MonoBehaviour
                 return;
             case TileTypes.fertilizer:
                 fertilizerInLevel++;
-                pwner = fertilizer;
+                prefab = fertilizer;
                 break;
             case TileTypes.rock:
-                pwner = rock;
+                prefab = rock;
                 break;
             case TileTypes.powerPill:
-                pwner = powerPill;
+                prefab = powerPill;
                 break;
             case TileTypes.rootOver:
-                pwner = rootOver;
+                prefab = rootOver;
                 break;
             case TileTypes.launchPad:
                 fertilizerInLevel++;
-                pwner = launchPad;
+                prefab = launchPad;
                 break;
             case TileTypes.verticalWallSlit:
-                pwner = verticalWallSlit;
+                prefab = verticalWallSlit;
                 break;
             case TileTypes.horizontalWallSlit:
-                pwner = horizontalWallSlit;
+                prefab = horizontalWallSlit;
                 break;
             case TileTypes.tar:
-                pwner = tar;
+                prefab = tar;
                 break;
             case TileTypes.iceBlock:
-                pwner = iceBlock;
+                prefab = iceBlock;
                 break;
             case TileTypes.star:
-                pwner = star;
+                prefab = star;
                 break;
             default:
                 return;
@@ -231,7 +231,7 @@ public class MapLoader : MonoBehaviour
         {
             SaveLevel();
         }
-        GameObject g = Instantiate(pwner, new Vector3(x, y), Quaternion.identity, transform);
+        GameObject g = Instantiate(prefab, new Vector3(x, y), Quaternion.identity, transform);
          images[x, y] = g;
     }
     
